@@ -4,7 +4,7 @@ using KBpRfaccBD;
 namespace Example
 {
     /// <summary>
-    /// Does the COM client's part: Example HOST PORT [USER].
+    /// Does the COM client's part: Example HOST PORT.
     /// </summary>
     class Program
     {
@@ -15,7 +15,7 @@ namespace Example
 
             object dataOut;
             string error;
-            int login = client.ProgramLogin(new object[] { args.Length > 2 ? args[2] : "usuario" }, out dataOut, out error);
+            int login = client.ProgramLogin(new object[] { "ana" }, out dataOut, out error);
             Console.WriteLine("ProgramLogin: " + login + " " + Join(dataOut) + error);
 
             Console.WriteLine("BuscarFechaServidor: " + client.BuscarFechaServidor());

@@ -15,7 +15,7 @@ namespace KBpRfaccBD
     {
         /// <summary>
         /// Replaced on every Set_Appserver call, including reconnects from InicializaServer; the
-        /// old channel is not closed here.
+        /// old channel is shut down first.
         /// </summary>
         IKBpRfaccWCF com;
         /// <summary>
@@ -553,7 +553,8 @@ namespace KBpRfaccBD
             g_valueB = valueB;
 
             // The contract requires a session, so every new channel needs its own login before
-            // session calls work.
+            // session calls work. The channel it replaces is shut down as Dispose does.
+            Dispose();
             com =
                 new ServiceWrapper<IKBpRfaccWCF>(valueA, valueB)
                 .Channel;

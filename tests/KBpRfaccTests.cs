@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Xunit;
@@ -214,12 +215,14 @@ namespace KBpRfaccBD.Tests
                 object dataOut, parameters = "x", ownerData = null;
                 string error;
                 int count;
+                IClientChannel old = (IClientChannel)typeof(KBpRfacc).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
                 server.Restart();
                 Assert.Equal(1, client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
                 server.Restart();
                 Assert.Equal("prov|SQL|x", client.AS_GetRecords("prov", -1, out count, 0, "SQL", ref parameters, ref ownerData));
                 server.Restart();
                 Assert.Same(DBNull.Value, client.AS_ApplyUpdates("prov", "delta", 0, out count, ref ownerData));
+                Assert.Equal(CommunicationState.Closed, old.State);
             }
         }
 

@@ -10,7 +10,7 @@ namespace KBpRfaccBD
         /// <summary>
         /// Must be called first; every other member needs the channel this sets up.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB); //configura servicio
+        void Set_Appserver(string host, string port); //configura servicio
 
         #region ProgramLogin
         /// <summary>

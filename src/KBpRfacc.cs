@@ -34,8 +34,8 @@ namespace KBpRfaccBD
         /// <summary>
         /// Endpoint settings saved by Set_Appserver so InicializaServer can rebuild the channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         #region IAppServer Members
 
@@ -540,23 +540,23 @@ namespace KBpRfaccBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             // Login has to come after the new channel is in place, because ProgramLogin uses com.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
         #region Set_Appserver
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             // The contract requires a session, so every new channel needs its own login before
             // session calls work. The channel it replaces is shut down as Dispose does.
             Dispose();
             com =
-                new ServiceWrapper<IKBpRfaccWCF>(valueA, valueB)
+                new ServiceWrapper<IKBpRfaccWCF>(host, port)
                 .Channel;
         }
         #endregion

@@ -103,7 +103,7 @@ namespace KBpRfaccBD
             object[] arrParams;
             // The contract takes object[], so a single value is wrapped in a one-item array, for
             // example "" becomes { "" }.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 arrParams = (object[])Params;
             }
@@ -445,8 +445,7 @@ namespace KBpRfaccBD
             try
             {
                 object[] arrIn = (object[])pDataIN;
-                int intRes = com.GenerarRMT(arrIn);
-                return intRes;
+                return com.GenerarRMT(arrIn);
             }
             catch (FaultException ex)
             {
@@ -510,20 +509,20 @@ namespace KBpRfaccBD
                 InicializaServer();
                 // The retry casts pDataIN again and makes the same call on the new channel, after
                 // logging in again.
-                object[] arrIn1 = (object[])pDataIN;
-                object[] data_Out1;
-                int intRes1 = com.EjecutarSQL(arrIn1, out data_Out1, out pStError);
-                pDataOUT = data_Out1;
-                return intRes1;
+                object[] arrIn = (object[])pDataIN;
+                object[] data_Out;
+                int intRes = com.EjecutarSQL(arrIn, out data_Out, out pStError);
+                pDataOUT = data_Out;
+                return intRes;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] arrIn1 = (object[])pDataIN;
-                object[] data_Out1;
-                int intRes1 = com.EjecutarSQL(arrIn1, out data_Out1, out pStError);
-                pDataOUT = data_Out1;
-                return intRes1;
+                object[] arrIn = (object[])pDataIN;
+                object[] data_Out;
+                int intRes = com.EjecutarSQL(arrIn, out data_Out, out pStError);
+                pDataOUT = data_Out;
+                return intRes;
             }
             catch (Exception ex)
             {
